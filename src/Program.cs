@@ -31,9 +31,7 @@ namespace Briralin {
 					FileInfo FilesInfo = null;
 					foreach(string CurrentFile in FileNames) {
 						FilesInfo = new FileInfo(CurrentFile);
-						// The extension check is case-sensitive, so a file named "X.ENF" is
-						// skipped here.
-						if(FilesInfo.Extension == ".enf")
+						if(FilesInfo.Extension.ToLower() == ".enf")
 							Decrypt.Add(CurrentFile);
 					}
 					Application.Run(new MainWindow(MainWindow.Mode.Decryption, Decrypt, true));
@@ -42,7 +40,7 @@ namespace Briralin {
 					FileInfo FileDetails = new FileInfo(args[0]);
 					// Only the first argument's extension picks the mode; every other argument
 					// follows it, even one with a different extension.
-					if(FileDetails.Extension == ".enf") {
+					if(FileDetails.Extension.ToLower() == ".enf") {
 						List<string> File = new List<string>();
 						foreach(string CurrentFile in args) {
 							FileDetails = new FileInfo(CurrentFile);
@@ -68,7 +66,7 @@ namespace Briralin {
 					FileInfo FilesInfo = null;
 					foreach(string CurrentFile in FileNames) {
 						FilesInfo = new FileInfo(CurrentFile);
-						if(FilesInfo.Extension != ".enf")
+						if(FilesInfo.Extension.ToLower() != ".enf")
 							Encrypt.Add(CurrentFile);
 						else
 							Decrypt.Add(CurrentFile);
