@@ -8,7 +8,7 @@ namespace Briralin {
 		[STAThread]
 		static void Main(string[] args) {
 			// Loaded before any window opens.
-			Save Set = new Save(Application.StartupPath + @"\Config.ini");
+			new Save(Application.StartupPath + @"\Config.ini");
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
 			if(args.Length != 0) {
